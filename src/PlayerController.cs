@@ -97,7 +97,7 @@ public partial class PlayerController : LivingCreature
         if (isPathing)
         {
             // pathing to node
-            velocity = (pathingLocation - GlobalPosition).Normalized() * Speed;
+            velocity = (pathingLocation - GlobalPosition).Normalized() * (Speed + SpeedBonus);
             // Pathing stops once within 8 units of the target.
             isPathing = pathingLocation.DistanceTo(GlobalPosition) > 8f;
         }
