@@ -106,6 +106,12 @@ public static class Start
 		return area;
 	}
 
+	static Hurtbox AddHurtbox(Node creature, uint layer, HealthComponent health)
+	{
+		var hurtbox = Area(creature, "Hurtbox", new Hurtbox(), layer, 0, 16).With("healthComponent", health);
+		return hurtbox.With("bloodSplatterParticle", Add(hurtbox, "Blood", new GpuParticles2D()));
+	}
+
 	static T Hidden<T>(T menu) where T : Control
 	{
 		menu.Visible = false;
@@ -151,8 +157,7 @@ public static class Start
 	{
 		var enemy = new Enemy { Name = "Enemy" };
 		var health = Add(enemy, "HealthComponent", new HealthComponent()).With("maxHealth", maxHealth);
-		var hurtbox = Area(enemy, "Hurtbox", new Hurtbox(), 2, 0, 16).With("healthComponent", health);
-		hurtbox.With("bloodSplatterParticle", Add(hurtbox, "Blood", new GpuParticles2D()));
+		AddHurtbox(enemy, 2, health);
 		Area(enemy, "Hitbox", new Hitbox(), 0, 1, 20).With("damage", 0.1f).With("user", enemy);
 		return enemy.With("healthComponent", health)
 			.With("experienceScene", ResourceLoader.Load<PackedScene>("res://Assets/experience_point.tscn"))
@@ -165,8 +170,7 @@ public static class Start
 		var player = Add(main, "Player", new PlayerController());
 		var health = Add(player, "HealthComponent", new HealthComponent()).With("maxHealth", 100f);
 		var level = Add(player, "LevelComponent", new LevelComponent());
-		var hurtbox = Area(player, "Hurtbox", new Hurtbox(), 1, 0, 16).With("healthComponent", health).With("levelComponent", level);
-		hurtbox.With("bloodSplatterParticle", Add(hurtbox, "Blood", new GpuParticles2D()));
+		AddHurtbox(player, 1, health).With("levelComponent", level);
 		Area(player, "ItemPickupArea", new ItemPickupArea(), 0, 4, 32).With("levelComponent", level);
 		var upgrades = Add(player, "Upgrades", new Node());
 		Add(upgrades, "FireworkUpgrade", new FireworkUpgrade());

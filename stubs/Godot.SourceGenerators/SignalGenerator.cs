@@ -14,9 +14,10 @@ public class SignalGenerator : IIncrementalGenerator
 			(syntax, _) => (ClassDeclarationSyntax)syntax.Node);
 		context.RegisterSourceOutput(classes, (output, type) =>
 		{
-			var events = string.Concat(Signals(type).Select(name =>
+			var signals = Signals(type).ToList();
+			var events = string.Concat(signals.Select(name =>
 				$"\tpublic event {name}EventHandler {name} {{ add => Connect(\"{name}\", value); remove => Disconnect(\"{name}\", value); }}\n"));
-			var names = string.Concat(Signals(type).Select(name => $"\t\tpublic const string {name} = \"{name}\";\n"));
+			var names = string.Concat(signals.Select(name => $"\t\tpublic const string {name} = \"{name}\";\n"));
 			output.AddSource(type.Identifier.Text + ".Signals.g.cs",
 				$"partial class {type.Identifier.Text}\n{{\n{events}\tpublic class SignalName\n\t{{\n{names}\t}}\n}}\n");
 		});

@@ -69,7 +69,9 @@ public partial class Area2D : Node2D
 		var entered = new List<(Area2D, Area2D)>();
 		foreach (var area in areas)
 		{
-			var now = areas.Where(other => area.Monitoring && other != area && other.Monitorable && (area.CollisionMask & other.CollisionLayer) != 0 && area.Meets(other)).ToList();
+			var now = area.Monitoring
+				? areas.Where(other => other != area && other.Monitorable && (area.CollisionMask & other.CollisionLayer) != 0 && area.Meets(other)).ToList()
+				: new List<Area2D>();
 			entered.AddRange(now.Except(area.overlapping).Select(other => (area, other)));
 			area.overlapping = now;
 		}
