@@ -38,6 +38,8 @@ public partial class Enemy : LivingCreature
 
 	public override void Die()
 	{
+		// Hits can land again before its area leaves physics; a dying enemy dies once.
+		if (ProcessMode == ProcessModeEnum.Disabled) return;
 		((PlayerController)target).KillCount++;
 		
 		var experience = experienceScene.Instantiate<Node2D>();

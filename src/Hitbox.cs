@@ -21,7 +21,7 @@ public partial class Hitbox : Area2D
 			// Per second this deals damage × AttackBonus, e.g. 1 × 100 = 100, to one creature.
 			if (areas.Count > 0)
 			{
-				((Hurtbox)areas.Where((area) => area.GetParent() is LivingCreature).First()).TakeDamage(100 * damage * (user.AttackBonus / 100f) * (float)delta);
+				areas.OfType<Hurtbox>().FirstOrDefault((area) => area.GetParent() is LivingCreature)?.TakeDamage(100 * damage * (user.AttackBonus / 100f) * (float)delta);
 			}
 		}
 	}

@@ -28,6 +28,7 @@ public partial class UpgradeButton : Button
 		{
 			// This changes the assigned list itself, so the entry stays out of later rolls too.
 			UpgradeComponents.RemoveAt(diceRoll);
+			upgrade.QueueFree();
             diceRoll = dice.Next(this.UpgradeComponents.Count);
 			upgrade = UpgradeComponents[diceRoll].Instantiate<UpgradeComponent>();
         }

@@ -105,7 +105,10 @@ public class JobTests
 		Play("click Menu/StartButton\nwait 60");
 		var enemy = FirstEnemy;
 		var position = enemy.GlobalPosition;
-		Node<Hurtbox>("Spawners/Spawner/" + enemy.Name + "/Hurtbox").TakeDamage(30);
+		var hurtbox = Node<Hurtbox>("Spawners/Spawner/" + enemy.Name + "/Hurtbox");
+		hurtbox.TakeDamage(30);
+		// A hit before its area leaves physics kills it no more.
+		hurtbox.TakeDamage(30);
 		Assert.Equal(1ul, Player.KillCount);
 		Assert.Equal(position, tree.CurrentScene.GetChildren().OfType<ExperiencePoint>().Single().GlobalPosition);
 		Assert.False(enemy.GetNode("Sprite2D") is CanvasItem { Visible: true });
