@@ -40,19 +40,16 @@ public partial class GameOverMenu : Control
 
 	private ulong LoadHighScore()
 	{
-		ulong result;
 		if (FileAccess.FileExists(HIGHSCORE_LOCATION))
 		{
 			using var highScoreFile = FileAccess.Open(HIGHSCORE_LOCATION, FileAccess.ModeFlags.Read);
-			result = highScoreFile.Get64();
+			return highScoreFile.Get64();
 		}
 		else
 		{
 			// With no save file the best is 0, so any first score above 0 gets saved.
 			return 0;
 		}
-
-		return result;
 	}
 	
 	public void Close()
