@@ -31,7 +31,7 @@ public partial class Spawner : Node2D
 			var filename = s.TrimSuffix(".remap");
 			if (filename.GetExtension().Equals("tscn"))
 			{
-				PackedScene preload = ResourceLoader.Load<PackedScene>("res://Assets/Enemies/" + filename);
+				PackedScene preload = ResourceLoader.Load<PackedScene>(ENEMIES_PATH + "/" + filename);
 				enemies.Add(preload);
 			}
 		}

@@ -8,12 +8,12 @@ public partial class UpgradeMenu : Control
 	[Export] private LevelComponent levelComponent;
 	[Export] private VBoxContainer upgradeButtonContainer;
 
-	private System.Collections.Generic.List<PackedScene> upgradeComponents;
+	private List<PackedScene> upgradeComponents;
 
 	private const string UPGRADE_COMPONENT_PATH = "res://Assets/UpgradeComponents";
 	public override void _Ready()
 	{
-		this.upgradeComponents = new System.Collections.Generic.List<PackedScene>();
+		this.upgradeComponents = new List<PackedScene>();
 		foreach (string fileName in DirAccess.GetFilesAt(UPGRADE_COMPONENT_PATH))
 		{
 			// Exported builds list resources with a ".remap" suffix, so trimming it lets the
