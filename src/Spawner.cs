@@ -50,7 +50,7 @@ public partial class Spawner : Node2D
 	public uint GetMaxEnemies()
 	{
 		// With maxEnemies 5 and 250 kills the cap is 7; it never exceeds 100.
-		return (uint)Math.Min((float)maxEnemies + Mathf.Floor((float)(((PlayerController)player).KillCount / 100)), 100); // 1 new enemy per 100 kills
+		return (uint)Math.Min(maxEnemies + Mathf.Floor((float)(((PlayerController)player).KillCount / 100)), 100); // 1 new enemy per 100 kills
 	}
 
 
